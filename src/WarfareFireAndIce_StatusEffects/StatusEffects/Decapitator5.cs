@@ -1,0 +1,155 @@
+using BepInEx;
+using BepInEx.Configuration;
+using HarmonyLib;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace WarfareFireAndIce_StatusEffects.StatusEffects
+{
+    /// <summary>
+    /// Same as Decapitator4, except the weakness triggers on the fifth hit while the counter is
+    /// active. Call UseVFX and UseIcon before the database loads, because the constructors read VFX
+    /// and Icon.
+    /// </summary>
+    public static class Decapitator5
+    {
+        private static readonly Dictionary<string, int> Targets = new();
+        private static GameObject VFX;
+        private static Sprite Icon;
+
+        public static void UseVFX(GameObject vfx) => VFX = vfx;
+        public static void UseIcon(Sprite icon) => Icon = icon;
+        /// <summary>
+        /// Dictionary.Add throws on a duplicate prefab. The value becomes the counter's item level
+        /// and is passed on to the weakness effect.
+        /// </summary>
+        public static void AddToItem(string prefab, int value) => Targets.Add(prefab, value);
+
+        private static void AddSE(ObjectDB odb)
+        {
+            // Does nothing until the live database has items and the Amber prefab resolves. The
+            // names match Decapitator4's, and because AddSE skips a name that is already present,
+            // only one class per name is ever registered.
+            if (ObjectDB.instance == null || ObjectDB.instance.m_items.Count == 0)
+                return;
+            if (ObjectDB.instance.GetItemPrefab("Amber") == null)
+                return;
+
+            if (!(bool)odb.m_StatusEffects.Find(se => se.name == "WarfareFireAndIce_Decapitator"))
+            {
+                SE_WarfareFireAndIce_Decapitator se = ScriptableObject.CreateInstance<SE_WarfareFireAndIce_Decapitator>();
+                odb.m_StatusEffects.Add(se);
+            }
+            if (!(bool)odb.m_StatusEffects.Find(se => se.name == "WarfareFireAndIce_Decapitator_ShreadResistance"))
+            {
+                SE_WarfareFireAndIce_Decapitator_Stacking se = ScriptableObject.CreateInstance<SE_WarfareFireAndIce_Decapitator_Stacking>();
+                odb.m_StatusEffects.Add(se);
+            }
+        }
+
+        [HarmonyPatch(typeof(Character), nameof(Character.Damage))]
+        private static class Character_Damage_Patch
+        {
+            static void Prefix(Character __instance, ref HitData hit)
+            {
+                if (!__instance.m_nview.IsValid())
+                    return;
+
+                if (hit.GetAttacker() != Player.m_localPlayer)
+                    return;
+
+                if (WarfareFireAndIceUtils.TryGetAttackWeapon(out string itemName))
+                {
+                    if (Targets.TryGetValue(itemName, out int statuseffect))
+                    {
+                        // With resetTime true, each repeated hit restarts the 6 s lifetime and
+                        // calls SetLevel again, so up to 6 s may pass between hits without losing
+                        // the count.
+                        __instance.m_seman.AddStatusEffect(StringExtensionMethods.GetStableHashCode("WarfareFireAndIce_Decapitator"), true, statuseffect);
+                    }
+                }
+            }
+        }
+        public class SE_WarfareFireAndIce_Decapitator : StatusEffect
+        {
+            public int stack = 0;
+
+            public SE_WarfareFireAndIce_Decapitator()
+            {
+                name = "WarfareFireAndIce_Decapitator";
+                m_tooltip = "Decapitator";
+                m_name = "Decapitator";
+                m_ttl = 6;
+            }
+
+            public override void SetLevel(int itemLevel, float skillLevel)
+            {
+                // The count is per target, since the counter sits on the hit character. Hits 1 to
+                // 4 only count.
+                stack++;
+                if (stack < 5) return;
+                m_character.m_seman.AddStatusEffect(StringExtensionMethods.GetStableHashCode("WarfareFireAndIce_Decapitator_ShreadResistance"), true, itemLevel);
+                // Expiring the counter shortly after the trigger lets the count begin again from
+                // zero.
+                m_ttl = 0.1f;
+            }
+        }
+        public class SE_WarfareFireAndIce_Decapitator_Stacking : StatusEffect
+        {
+            public int shread;
+
+            public SE_WarfareFireAndIce_Decapitator_Stacking()
+            {
+                name = "WarfareFireAndIce_Decapitator_ShreadResistance";
+                m_tooltip = "Decapitator";
+                m_name = "Decapitator";
+                m_ttl = 6;
+                m_icon = Icon;
+                m_startEffects = new EffectList()
+                {
+                    m_effectPrefabs = new EffectList.EffectData[]
+                        {
+                                new EffectList.EffectData()
+                                {
+                                    m_attach = true,
+                                    m_enabled = true,
+                                    m_inheritParentRotation = true,
+                                    m_inheritParentScale = true,
+                                    m_prefab = VFX,
+                                    m_randomRotation = false,
+                                    m_scale = true
+                                }
+                        }
+                };
+            }
+            public override void SetLevel(int itemLevel, float skillLevel)
+            {
+                shread = itemLevel;
+            }
+            public override void ModifyDamageMods(ref HitData.DamageModifiers modifiers)
+            {
+                // Overrides the target's own slash modifier with Weak.
+                modifiers.m_slash = HitData.DamageModifier.Weak;
+                // After the first damage-mod query the lifetime drops to 0.1 s, so the weakness
+                // ends soon after it first takes effect.
+                m_ttl = 0.1f;
+            }
+        }
+        [HarmonyPatch(typeof(ObjectDB), nameof(ObjectDB.Awake))]
+        public static class ObjectDBAwake
+        {
+            public static void Postfix(ObjectDB __instance)
+            {
+                AddSE(__instance);
+            }
+        }
+        [HarmonyPatch(typeof(ObjectDB), nameof(ObjectDB.CopyOtherDB))]
+        public static class ObjectDBCopyOtherDB
+        {
+            public static void Postfix(ObjectDB __instance)
+            {
+                AddSE(__instance);
+            }
+        }
+    }
+}
