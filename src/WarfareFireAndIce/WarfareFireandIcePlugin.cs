@@ -13,7 +13,7 @@ using UnityEngine;
 using PieceManager;
 using System.Linq;
 using LocalizationManager;
-using WarfareFireAndIce_StatusEffects;
+using StatusEffects = WarfareFireAndIce_StatusEffects.StatusEffects;
 using Jewelcrafting;
 using JetBrains.Annotations;
 using AzuExtendedPlayerInventory;
@@ -194,8 +194,8 @@ public class WarfareFireAndIcePlugin : BaseUnityPlugin
         StatusEffects.Haste.UseIcon(hasteLoad);
         StatusEffects.Adrenaline.UseVFX(AdrenalineEffect);
         StatusEffects.Adrenaline.AddToItem("DualHammerRageHatred_TW", minimumItemLevel: 20);
-        StatusEffects.LightningBurst.UseVFX(LightningEffect);
-        StatusEffects.LightningBurst.AddToItem("DualHammerStormstrike_TW", 1);
+        StatusEffects.AdrenalineLightning.UseVFX(LightningEffect);
+        StatusEffects.AdrenalineLightning.AddToItem("DualHammerStormstrike_TW", 1);
         StatusEffects.Smasher.AddToItem("BattlehammerNjord_TW", 100);
         StatusEffects.Smasher.AddToItem("BattlehammerSurtr_TW", 100);
         StatusEffects.Smasher.UseVFX(SparkEffect);
@@ -1607,7 +1607,7 @@ public class WarfareFireAndIcePlugin : BaseUnityPlugin
 
             // Only the first load of "$hud_maxsummonsreached" is replaced. If the game method
             // stops loading that literal, the match fails and the method is left unchanged.
-            codeMatcher.MatchForward(false, new CodeMatch(OpCodes.Ldstr, "$hud_maxsummonsreached"));
+            codeMatcher.MatchStartForward(new CodeMatch(OpCodes.Ldstr, "$hud_maxsummonsreached"));
 
             if (!codeMatcher.IsValid)
                 return codeMatcher.InstructionEnumeration();
@@ -1636,7 +1636,7 @@ public class WarfareFireAndIcePlugin : BaseUnityPlugin
 
             // The match uses opcodes only, not operands. The first run of ldstr, ldarg_0, ldflda
             // and three calls in RPC_Hit is removed, whatever string or methods it names.
-            codeMatcher.MatchForward(false,
+            codeMatcher.MatchStartForward(
                                      new CodeMatch(OpCodes.Ldstr),
                                      new CodeMatch(OpCodes.Ldarg_0),
                                      new CodeMatch(OpCodes.Ldflda),
@@ -1673,7 +1673,7 @@ public class WarfareFireAndIcePlugin : BaseUnityPlugin
         {
             CodeMatcher codeMatcher = new(code);
 
-            codeMatcher.MatchForward(false,
+            codeMatcher.MatchStartForward(
                                      new CodeMatch(OpCodes.Ldstr),
                                      new CodeMatch(OpCodes.Ldarg_0),
                                      new CodeMatch(OpCodes.Ldflda),

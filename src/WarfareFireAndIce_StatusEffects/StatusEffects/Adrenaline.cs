@@ -14,7 +14,7 @@ public static class Adrenaline
 	/// <summary>
 	/// Throws on a duplicate prefab name.
 	/// </summary>
-	public static void AddToItem(string prefab, int value) => Targets.Add(prefab, value);
+	public static void AddToItem(string prefab, int minimumItemLevel) => Targets.Add(prefab, minimumItemLevel);
 
 	private static void AddSE(ObjectDB odb)
 	{

@@ -15,7 +15,7 @@ namespace WarfareFireAndIce_StatusEffects.StatusEffects
         private static GameObject VFX;
 
         public static void UseVFX(GameObject vfx) => VFX = vfx;
-        public static void AddToItem(string prefab, int value) => Targets.Add(prefab, value);
+        public static void AddToItem(string prefab, int minimumItemLevel) => Targets.Add(prefab, minimumItemLevel);
 
 
         [HarmonyPatch(typeof(Character), nameof(Character.Damage))]
