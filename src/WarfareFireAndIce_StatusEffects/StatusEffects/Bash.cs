@@ -21,10 +21,10 @@ public static class Bash
 			// Primary attacks only. Secondary attacks never stagger.
 			if (WarfareFireAndIceUtils.TryGetAttackWeapon(out string ammo) && Targets.TryGetValue(ammo, out int value) && !Player.m_localPlayer.m_currentAttackIsSecondary)
 			{
-				// Random.Range with ints excludes 100, so rolls are 0 to 99. Value 25 gives a 26%
-				// chance, value 0 still gives 1%, and 99 or more always staggers.
+				// Random.Range with ints excludes 100, so rolls are 0 to 99. The value is the chance
+				// in percent: 25 gives 25%, 0 never staggers, and 100 or more always does.
 				var random = Random.Range(0, 100);
-				if (random <= value)
+				if (random < value)
 				{
 					__instance.Stagger(Vector3.zero);
 					if (VFX) Object.Instantiate(VFX, __instance.transform.position, Quaternion.identity);

@@ -28,8 +28,7 @@ namespace WarfareFireAndIce_StatusEffects.StatusEffects
         private static void AddSE(ObjectDB odb)
         {
             // Does nothing until the live database has items and the Amber prefab resolves, and
-            // the name checks stop repeated calls from adding duplicates. Decapitator5 registers
-            // the same two names, so only the class whose AddSE runs first gets added.
+            // the name checks stop repeated calls from adding duplicates.
             if (ObjectDB.instance == null || ObjectDB.instance.m_items.Count == 0)
                 return;
             if (ObjectDB.instance.GetItemPrefab("Amber") == null)

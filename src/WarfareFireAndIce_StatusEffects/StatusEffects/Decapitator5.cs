@@ -28,19 +28,18 @@ namespace WarfareFireAndIce_StatusEffects.StatusEffects
         private static void AddSE(ObjectDB odb)
         {
             // Does nothing until the live database has items and the Amber prefab resolves. The
-            // names match Decapitator4's, and because AddSE skips a name that is already present,
-            // only one class per name is ever registered.
+            // names are this class's own, so both Decapitator classes' effects are registered.
             if (ObjectDB.instance == null || ObjectDB.instance.m_items.Count == 0)
                 return;
             if (ObjectDB.instance.GetItemPrefab("Amber") == null)
                 return;
 
-            if (!(bool)odb.m_StatusEffects.Find(se => se.name == "WarfareFireAndIce_Decapitator"))
+            if (!(bool)odb.m_StatusEffects.Find(se => se.name == "WarfareFireAndIce_Decapitator5"))
             {
                 SE_WarfareFireAndIce_Decapitator se = ScriptableObject.CreateInstance<SE_WarfareFireAndIce_Decapitator>();
                 odb.m_StatusEffects.Add(se);
             }
-            if (!(bool)odb.m_StatusEffects.Find(se => se.name == "WarfareFireAndIce_Decapitator_ShreadResistance"))
+            if (!(bool)odb.m_StatusEffects.Find(se => se.name == "WarfareFireAndIce_Decapitator5_ShreadResistance"))
             {
                 SE_WarfareFireAndIce_Decapitator_Stacking se = ScriptableObject.CreateInstance<SE_WarfareFireAndIce_Decapitator_Stacking>();
                 odb.m_StatusEffects.Add(se);
@@ -65,7 +64,7 @@ namespace WarfareFireAndIce_StatusEffects.StatusEffects
                         // With resetTime true, each repeated hit restarts the 6 s lifetime and
                         // calls SetLevel again, so up to 6 s may pass between hits without losing
                         // the count.
-                        __instance.m_seman.AddStatusEffect(StringExtensionMethods.GetStableHashCode("WarfareFireAndIce_Decapitator"), true, statuseffect);
+                        __instance.m_seman.AddStatusEffect(StringExtensionMethods.GetStableHashCode("WarfareFireAndIce_Decapitator5"), true, statuseffect);
                     }
                 }
             }
@@ -76,7 +75,7 @@ namespace WarfareFireAndIce_StatusEffects.StatusEffects
 
             public SE_WarfareFireAndIce_Decapitator()
             {
-                name = "WarfareFireAndIce_Decapitator";
+                name = "WarfareFireAndIce_Decapitator5";
                 m_tooltip = "Decapitator";
                 m_name = "Decapitator";
                 m_ttl = 6;
@@ -88,7 +87,7 @@ namespace WarfareFireAndIce_StatusEffects.StatusEffects
                 // 4 only count.
                 stack++;
                 if (stack < 5) return;
-                m_character.m_seman.AddStatusEffect(StringExtensionMethods.GetStableHashCode("WarfareFireAndIce_Decapitator_ShreadResistance"), true, itemLevel);
+                m_character.m_seman.AddStatusEffect(StringExtensionMethods.GetStableHashCode("WarfareFireAndIce_Decapitator5_ShreadResistance"), true, itemLevel);
                 // Expiring the counter shortly after the trigger lets the count begin again from
                 // zero.
                 m_ttl = 0.1f;
@@ -100,7 +99,7 @@ namespace WarfareFireAndIce_StatusEffects.StatusEffects
 
             public SE_WarfareFireAndIce_Decapitator_Stacking()
             {
-                name = "WarfareFireAndIce_Decapitator_ShreadResistance";
+                name = "WarfareFireAndIce_Decapitator5_ShreadResistance";
                 m_tooltip = "Decapitator";
                 m_name = "Decapitator";
                 m_ttl = 6;
