@@ -67,6 +67,13 @@ public sealed class GameFixture
 
     public static bool Has(Character c, string effect) => c.m_seman.GetStatusEffect(effect.GetStableHashCode());
 
+    /// <summary>Saves the file as editors do, by replacing it, so a reader never sees it half written.</summary>
+    public static void ReplaceFile(string path, string text)
+    {
+        File.WriteAllText(path + ".tmp", text);
+        File.Move(path + ".tmp", path, true);
+    }
+
     /// <summary>Waits up to five seconds for the condition, as a file watcher's event may come late.</summary>
     public static bool WaitFor(Func<bool> condition)
     {

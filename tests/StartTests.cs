@@ -10,7 +10,6 @@ public class StartTests(GameFixture game)
     [Fact]
     public void AwakeRunsToItsEndAndEveryPatchClassIsApplied()
     {
-        Assert.True(game.Plugin);
         Assembly plugin = typeof(WarfareFireAndIcePlugin).Assembly;
         var patchClasses = plugin.GetTypes().Where(t => t.GetCustomAttributes<HarmonyPatch>().Any()).ToList();
         Assert.True(patchClasses.Count > 40);

@@ -1420,7 +1420,9 @@ public class WarfareFireAndIcePlugin : BaseUnityPlugin
     /// </summary>
     private void SetupWatcher()
     {
-        FileSystemWatcher watcher = new(BepInEx.Paths.ConfigPath, ConfigFileName);
+        // Kept in a field: a watcher that nothing references can be collected, and then no more
+        // edits are reloaded.
+        FileSystemWatcher watcher = _watcher = new(BepInEx.Paths.ConfigPath, ConfigFileName);
         watcher.Changed += ReadConfigValues;
         watcher.Created += ReadConfigValues;
         watcher.Renamed += ReadConfigValues;
@@ -1432,6 +1434,8 @@ public class WarfareFireAndIcePlugin : BaseUnityPlugin
         watcher.SynchronizingObject = ThreadingHelper.SynchronizingObject;
         watcher.EnableRaisingEvents = true;
     }
+
+    private FileSystemWatcher? _watcher;
 
     private void ReadConfigValues(object sender, FileSystemEventArgs e)
     {

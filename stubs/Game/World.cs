@@ -227,7 +227,6 @@ public class MineRock : MonoBehaviour
     public float m_health = 2f;
     public GameObject[] m_hitAreas = new GameObject[1];
     public ZNetView m_nview = null!;
-    public Vector3 m_lastHitPoint;
 
     private void Awake()
     {
@@ -247,8 +246,7 @@ public class MineRock : MonoBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void RPC_Hit(long sender, HitData hit, int hitAreaIndex)
     {
-        m_lastHitPoint = hit.m_point;
-        Debug.Log("Mine rock hit at " + m_lastHitPoint.ToString());
+        Debug.Log("Mine rock hit, area health " + m_health.ToString());
         float health = GetAreaHealth(hitAreaIndex) - hit.GetTotalDamage();
         m_nview.m_zdo!.Set("Health" + hitAreaIndex, health);
         if (health <= 0f && AllDestroyed()) Destroy(gameObject);
@@ -268,13 +266,11 @@ public class MineRock5 : MonoBehaviour
 {
     public float m_health = 2f;
     public float[] m_areaHealth = new float[1];
-    public Vector3 m_lastHitPoint;
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public bool DamageArea(int hitAreaIndex, HitData hit)
     {
-        m_lastHitPoint = hit.m_point;
-        Debug.Log("Mine rock area hit at " + m_lastHitPoint.ToString());
+        Debug.Log("Mine rock area hit, area health " + m_health.ToString());
         m_areaHealth[hitAreaIndex] -= hit.GetTotalDamage();
         return m_areaHealth[hitAreaIndex] <= 0f;
     }

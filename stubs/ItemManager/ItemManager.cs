@@ -153,7 +153,7 @@ namespace ItemManager
 
         /// <summary>The config of the loaded plugin whose assembly this is.</summary>
         internal static ConfigFile? ConfigOf(Assembly assembly) =>
-            Chainloader.PluginInfos.Values.FirstOrDefault(p => p.Instance && p.Instance!.GetType().Assembly == assembly)?.Instance!.Config;
+            Chainloader.PluginInfos.Values.FirstOrDefault(p => p.Instance?.GetType().Assembly == assembly)?.Instance!.Config;
 
         internal static void AddTo(List<GameObject> list, GameObject prefab)
         {
