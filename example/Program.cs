@@ -12,7 +12,8 @@ Host.StartGame();
 string Costs(Piece.Requirement[] resources) =>
     string.Join(", ", resources.Select(r => $"{r.m_resItem.name} {r.m_amount}" + (r.m_amountPerLevel > 0 ? $" (+{r.m_amountPerLevel}/level)" : "")));
 
-Console.WriteLine($"\nPlugin loaded: {plugin.name}, config file {plugin.Config.ConfigFilePath}");
+BepInPlugin metadata = BepInEx.Bootstrap.Chainloader.PluginInfos.Values.Single(p => p.Instance == plugin).Metadata;
+Console.WriteLine($"\nPlugin loaded: {metadata.Name} {metadata.Version} ({metadata.GUID})");
 Console.WriteLine($"\nItems and recipes ({ObjectDB.instance.m_recipes.Count} recipes):");
 foreach (Recipe r in ObjectDB.instance.m_recipes)
     Console.WriteLine($"  {r.m_item.name} x{r.m_amount} at {(r.m_craftingStation ? r.m_craftingStation!.name : "hand")} level {r.m_minStationLevel}: {Costs(r.m_resources)}");
