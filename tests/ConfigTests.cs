@@ -67,7 +67,8 @@ public class ConfigTests(GameFixture game)
         finally
         {
             game.Plugin.Config.SaveOnConfigSet = true;
-            Lock.Value = WarfareFireAndIcePlugin.Toggle.On;
+            ReplaceFile(path, text);
+            Assert.True(WaitFor(() => Lock.Value == WarfareFireAndIcePlugin.Toggle.On));
         }
     }
 

@@ -10,6 +10,8 @@ public class StartTests(GameFixture game)
     [Fact]
     public void AwakeRunsToItsEndAndEveryPatchClassIsApplied()
     {
+        // The watcher is set up by Awake's last line.
+        Assert.NotNull(typeof(WarfareFireAndIcePlugin).GetField("_watcher", BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(game.Plugin));
         Assembly plugin = typeof(WarfareFireAndIcePlugin).Assembly;
         var patchClasses = plugin.GetTypes().Where(t => t.GetCustomAttributes<HarmonyPatch>().Any()).ToList();
         Assert.True(patchClasses.Count > 40);

@@ -69,8 +69,9 @@ public class StatusEffectTests(GameFixture game)
         Character target = GameFixture.NewTarget();
         int copies = CopyCounter.Count;
 
-        for (int i = 0; i < 3000; i++) game.Hit(target, "SledgeNjord_TW");
-        Assert.InRange(target.m_staggerCount, 150, 330); // 8% of 3000 is 240
+        // 8% of 40000 is 3200 (sd 54); 9%, one in a hundred more, would be 3600.
+        for (int i = 0; i < 40000; i++) game.Hit(target, "SledgeNjord_TW");
+        Assert.InRange(target.m_staggerCount, 3020, 3380);
         Assert.Equal(target.m_staggerCount, CopyCounter.Count - copies);
 
         Character other = GameFixture.NewTarget();
