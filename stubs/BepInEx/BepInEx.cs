@@ -49,14 +49,12 @@ namespace BepInEx
 
     public static class Paths
     {
-        public static string BepInExRootPath { get; private set; } = "";
         public static string ConfigPath { get; private set; } = "";
 
         /// <summary>Set by the loader at start: the config folder is BepInEx/config.</summary>
         public static void SetBepInExRoot(string root)
         {
-            BepInExRootPath = Path.GetFullPath(root);
-            ConfigPath = Path.Combine(BepInExRootPath, "config");
+            ConfigPath = Path.Combine(Path.GetFullPath(root), "config");
             Directory.CreateDirectory(ConfigPath);
         }
     }
@@ -142,7 +140,6 @@ namespace BepInEx.Logging
 
         public void Log(LogLevel level, object data) => Console.WriteLine($"[{level,-7}:{SourceName,10}] {data}");
         public void LogDebug(object data) => Log(LogLevel.Debug, data);
-        public void LogInfo(object data) => Log(LogLevel.Info, data);
         public void LogWarning(object data) => Log(LogLevel.Warning, data);
         public void LogError(object data) => Log(LogLevel.Error, data);
     }

@@ -84,8 +84,6 @@ namespace BepInEx.Configuration
         internal ConfigEntry(ConfigFile file, string section, string key, T defaultValue, ConfigDescription description)
             : base(file, section, key, typeof(T), defaultValue!, description) => value = defaultValue;
 
-        public event EventHandler? SettingChanged;
-
         public T Value
         {
             get => value;
@@ -93,7 +91,6 @@ namespace BepInEx.Configuration
             {
                 if (Equals(this.value, value)) return;
                 this.value = value;
-                SettingChanged?.Invoke(this, EventArgs.Empty);
                 ConfigFile.OnEntryChanged();
             }
         }

@@ -49,7 +49,6 @@ public class ZDO
     public int GetInt(int hash, int defaultValue = 0) => ints.TryGetValue(hash, out int v) ? v : defaultValue;
     public float GetFloat(string name, float defaultValue = 0f) => GetFloat(name.GetStableHashCode(), defaultValue);
     public float GetFloat(int hash, float defaultValue = 0f) => floats.TryGetValue(hash, out float v) ? v : defaultValue;
-    public string GetString(int hash, string defaultValue = "") => strings.TryGetValue(hash, out string? v) ? v : defaultValue;
     public void Set(string name, int value) => Set(name.GetStableHashCode(), value);
     public void Set(int hash, int value) => ints[hash] = value;
     public void Set(string name, float value) => Set(name.GetStableHashCode(), value);
@@ -72,7 +71,6 @@ public class ZNetView : MonoBehaviour
     }
 
     public bool IsValid() => m_zdo != null;
-    public ZDO? GetZDO() => m_zdo;
 
     public void Register<T>(string name, Action<long, T> f) => m_functions[name.GetStableHashCode()] = f;
     public void Register<T, U>(string name, Action<long, T, U> f) => m_functions[name.GetStableHashCode()] = f;
