@@ -75,7 +75,7 @@ namespace ItemManager
             recipes.Clear();
             List<(string station, int level)> stations = Crafting.Stations;
             List<(string, int)> costs = RequiredItems.Requirements, upgradeCosts = RequiredUpgradeItems.Requirements;
-            if (stations.Count > 0 && Configurable.HasFlag(Configurability.Recipe) && BindConfig() is { } config)
+            if (stations.Count > 0 && Configurable.HasFlag(Configurability.Recipe) && BindConfig() != null)
             {
                 stations = new() { (stationEntry!.Value, levelEntry!.Value) };
                 costs = Requirements.Parse(costsEntry!.Value, Prefab.name);
