@@ -65,8 +65,6 @@ public sealed class GameFixture
         Player.SetHealth(Player.GetMaxHealth());
     }
 
-    public static bool Has(Character c, string effect) => c.m_seman.GetStatusEffect(effect.GetStableHashCode());
-
     /// <summary>Saves the file as editors do, by replacing it, so a reader never sees it half written.</summary>
     public static void ReplaceFile(string path, string text)
     {

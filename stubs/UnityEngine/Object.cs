@@ -24,14 +24,9 @@ namespace UnityEngine
         public override bool Equals(object? other) => other is Object o && this == o;
         public override int GetHashCode() => base.GetHashCode();
 
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            if (original is GameObject go) return (T)(Object)go.Clone();
-            if (original is Component c) return (T)(Object)c.gameObject.Clone().GetComponent(c.GetType())!;
-            T copy = (T)original.MemberwiseClone();
-            copy.name = original.name + "(Clone)";
-            return copy;
-        }
+        /// <summary>Copies a game object with its components; the plugin instantiates nothing else.</summary>
+        public static T Instantiate<T>(T original) where T : Object =>
+            original is GameObject go ? (T)(Object)go.Clone() : throw new NotSupportedException($"Instantiating a {original.GetType()}");
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
