@@ -35,17 +35,22 @@ public class GameSystemsTests(GameFixture game)
         game.ResetPlayer();
     }
 
-    private static MineRock Rock(string prefab, ZDO? zdo = null)
+    /// <summary>Places a rock as the game does: a copy of its prefab, loaded on the ZDO it had, if any.</summary>
+    private static MineRock Place(GameObject prefab, ZDO? zdo = null)
     {
-        GameObject go = new(prefab + "(Clone)");
-        go.SetActive(false);
         ZNetView.m_initZDO = zdo;
-        go.AddComponent<ZNetView>();
-        MineRock rock = go.AddComponent<MineRock>();
+        return Object.Instantiate(prefab).GetComponent<MineRock>()!;
+    }
+
+    /// <summary>A prefab of the game's own rocks, which the plugin does not bring: two areas of 5 health.</summary>
+    private static GameObject GameRock(string name)
+    {
+        GameObject prefab = new(name);
+        prefab.AddComponent<ZNetView>();
+        MineRock rock = prefab.AddComponent<MineRock>();
         rock.m_health = 5f;
         rock.m_hitAreas = new GameObject[2];
-        go.SetActive(true);
-        return rock;
+        return prefab;
     }
 
     private static void MineOut(MineRock rock)
@@ -61,27 +66,28 @@ public class GameSystemsTests(GameFixture game)
     [Fact]
     public void ListedMineRocksRefillAfter36GameHours()
     {
-        foreach (string prefab in new[] { "MineRock_Tyranium_TW", "MineRock_Meteorite" })
+        foreach (GameObject prefab in new[] { ZNetScene.instance.GetPrefab("MineRock_Tyranium_TW")!, GameRock("MineRock_Meteorite") })
         {
             EnvMan.instance.m_totalSeconds = 500000;
-            MineRock rock = Rock(prefab);
+            MineRock rock = Place(prefab), other = Place(prefab);
             ZDO zdo = rock.m_nview.m_zdo!;
             MineOut(rock);
             Assert.True(rock);
             Assert.Equal(500000, zdo.GetInt("Tellarix_MR5_Reload"));
+            Assert.Equal(other.GetHealth(), other.GetAreaHealth(0));
+            Assert.Equal(0, other.m_nview.m_zdo!.GetInt("Tellarix_MR5_Reload"));
 
             EnvMan.instance.m_totalSeconds = 500000 + 3600 * 36 - 1;
-            MineRock early = Rock(prefab, zdo);
-            Assert.True(early.GetAreaHealth(0) <= 0f && early.GetAreaHealth(1) <= 0f);
+            MineRock early = Place(prefab, zdo);
+            Assert.All(Enumerable.Range(0, early.m_hitAreas.Length), area => Assert.True(early.GetAreaHealth(area) <= 0f));
             Assert.Equal(500000, zdo.GetInt("Tellarix_MR5_Reload"));
 
             EnvMan.instance.m_totalSeconds = 500000 + 3600 * 36;
-            MineRock again = Rock(prefab, zdo);
-            Assert.Equal(5f, again.GetAreaHealth(0));
-            Assert.Equal(5f, again.GetAreaHealth(1));
+            MineRock again = Place(prefab, zdo);
+            Assert.All(Enumerable.Range(0, again.m_hitAreas.Length), area => Assert.Equal(again.GetHealth(), again.GetAreaHealth(area)));
             Assert.Equal(0, zdo.GetInt("Tellarix_MR5_Reload"));
         }
-        MineRock unlisted = Rock("MineRock_Copper");
+        MineRock unlisted = Place(GameRock("MineRock_Copper"));
         MineOut(unlisted);
         Assert.False(unlisted);
         Assert.Equal(0, unlisted.m_nview.m_zdo!.GetInt("Tellarix_MR5_Reload"));
@@ -93,7 +99,7 @@ public class GameSystemsTests(GameFixture game)
         foreach (var method in new[] { AccessTools.Method(typeof(MineRock), "RPC_Hit"), AccessTools.Method(typeof(MineRock5), "DamageArea") })
             Assert.Contains(PatchProcessor.GetOriginalInstructions(method), i => i.operand is string s && s.StartsWith("Mine rock"));
 
-        MineRock rock = Rock("MineRock_Copper");
+        MineRock rock = Place(GameRock("MineRock_Copper"));
         MineRock5 big = new GameObject("rock5").AddComponent<MineRock5>();
         big.m_areaHealth = new[] { 10f };
         HitData hit = new() { m_point = new Vector3(1, 2, 3) };
@@ -113,9 +119,9 @@ public class GameSystemsTests(GameFixture game)
     [Fact]
     public void TheMaxSummonsMessageNamesTheCreatureInEnglish()
     {
-        GameObject imp = new("SummonedImp_TW(Clone)");
-        imp.AddComponent<Character>().m_name = "Imp";
-        Tameable tame = imp.AddComponent<Tameable>();
+        GameObject imp = Object.Instantiate(ZNetScene.instance.GetPrefab("SummonedImp_TW")!);
+        imp.GetComponent<Character>()!.m_name = "Imp";
+        Tameable tame = imp.GetComponent<Tameable>()!;
         string log = Capture(() => tame.UnsummonMaxInstances(1));
         Assert.Contains("Player message: You can only have one Imp at a time", log);
         Assert.DoesNotContain("maxsummonsreached", log);

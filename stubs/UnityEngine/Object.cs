@@ -113,9 +113,11 @@ namespace UnityEngine
             copy.transform.rotation = transform.rotation;
             foreach (Component c in components)
             {
-                Component cc = (Component)c.MemberwiseCloneComponent();
+                // Like the engine, a copy takes the public (serialized) fields; the others start anew.
+                Component cc = (Component)Activator.CreateInstance(c.GetType())!;
+                foreach (FieldInfo field in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+                    field.SetValue(cc, field.GetValue(c));
                 cc.gameObject = copy;
-                cc.awake = false;
                 copy.components.Add(cc);
             }
             if (active)
@@ -137,7 +139,6 @@ namespace UnityEngine
         }
 
         public T? GetComponent<T>() where T : class => gameObject.GetComponent<T>();
-        internal object MemberwiseCloneComponent() => MemberwiseClone();
     }
 
     public class Behaviour : Component
