@@ -31,12 +31,9 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             T copy = Instantiate(original);
-            Transform? transform = (copy as GameObject)?.transform ?? (copy as Component)?.transform;
-            if (transform != null)
-            {
-                transform.position = position;
-                transform.rotation = rotation;
-            }
+            Transform transform = ((GameObject)(Object)copy).transform;
+            transform.position = position;
+            transform.rotation = rotation;
             return copy;
         }
 
@@ -108,7 +105,7 @@ namespace UnityEngine
 
         internal GameObject Clone()
         {
-            GameObject copy = new(name + "(Clone)") { active = active };
+            GameObject copy = new(name + "(Clone)");
             copy.transform.position = transform.position;
             copy.transform.rotation = transform.rotation;
             foreach (Component c in components)
@@ -120,8 +117,7 @@ namespace UnityEngine
                 cc.gameObject = copy;
                 copy.components.Add(cc);
             }
-            if (active)
-                foreach (Component c in copy.components.ToList()) MonoBehaviour.Wake(c);
+            copy.SetActive(active);
             return copy;
         }
     }
