@@ -71,6 +71,16 @@ public class GameSystemsTests(GameFixture game)
             EnvMan.instance.m_totalSeconds = 500000;
             MineRock rock = Place(prefab), other = Place(prefab);
             ZDO zdo = rock.m_nview.m_zdo!;
+            if (rock.m_hitAreas.Length > 1)
+            {
+                // One area mined out while others stand: the rock is not empty, so no time is kept.
+                EnvMan.instance.m_totalSeconds = 400000;
+                HitData first = new();
+                first.m_damage.m_pickaxe = 10f;
+                rock.m_nview.InvokeRPC("Hit", first, 0);
+                Assert.Equal(0, zdo.GetInt("Tellarix_MR5_Reload"));
+                EnvMan.instance.m_totalSeconds = 500000;
+            }
             MineOut(rock);
             Assert.True(rock);
             Assert.Equal(500000, zdo.GetInt("Tellarix_MR5_Reload"));

@@ -112,6 +112,23 @@ public class StatusEffectTests(GameFixture game)
         Assert.Equal(2 * gain, game.Player.m_stamina, 0.001f);
     }
 
+    [Fact]
+    public void AdrenalineEffectsShowTheIconTheirCallerGave()
+    {
+        Sprite icon = Sprite.Create(new Texture2D(32, 32), new Rect(0, 0, 32, 32), Vector2.zero);
+        Adrenaline.UseIcon(icon);
+        AdrenalineLightning.UseIcon(icon);
+        // The effects are made anew when the database is built again, after the icons are given.
+        ObjectDB.instance.m_StatusEffects.RemoveAll(se => se.name.StartsWith("WarfareFireAndIce_Adrenaline"));
+        GameFixture.RebuildRecipes();
+        game.ResetPlayer();
+        Character target = GameFixture.NewTarget();
+        game.Hit(target, "DualHammerRageHatred_TW");
+        game.Hit(target, "DualHammerStormstrike_TW");
+        Assert.Equal(new[] { icon, icon }, game.Player.m_seman.GetStatusEffects().Select(se => se.m_icon));
+        game.ResetPlayer();
+    }
+
     [Theory]
     [InlineData("FistSilver_TW", 1)] // Bleeding
     [InlineData("LanceNjord_TW", 3)] // Impale
@@ -228,6 +245,10 @@ public class StatusEffectTests(GameFixture game)
         Assert.Equal(0f, shield.GetBlockPower(1f));
 
         game.Hit(target, "TestShield_Protector");
+        // A dedicated server, or the menu before a player exists, has no local player.
+        Player.m_localPlayer = null;
+        try { Assert.Equal(0f, shield.GetBlockPower(1f)); }
+        finally { Player.m_localPlayer = game.Player; }
         Assert.True(shield.GetBlockPower(1f) >= 1e9f);
         Assert.Equal(0f, shield.GetBlockPower(1f));
     }

@@ -38,6 +38,9 @@ namespace WarfareFireAndIce
                 // requirement.
                 Recipe recipe = ObjectDB.instance.GetRecipe(WarfareSword.GetComponent<ItemDrop>().m_itemData);
                 if (!recipe) return;
+                // A trophy that no loaded plugin holds leaves the recipe untouched as well.
+                GameObject trophy = ObjectDB.instance.GetItemPrefab(itemIWillReplaceTo);
+                if (!trophy) return;
                 
                 foreach (Piece.Requirement requirement in recipe.m_resources)
                 {
@@ -45,7 +48,7 @@ namespace WarfareFireAndIce
                     // no longer matches, so a repeat call for the same pair does nothing.
                     if (requirement.m_resItem.name == itemIWantToReplace)
                     {
-                        requirement.m_resItem = ObjectDB.instance.GetItemPrefab(itemIWillReplaceTo).GetComponent<ItemDrop>();
+                        requirement.m_resItem = trophy.GetComponent<ItemDrop>();
                         // Zero for creation with one per level asks for the trophy only on
                         // upgrades; one and zero ask for it only when crafting.
                         requirement.m_amount = quantityForCreation;

@@ -1546,9 +1546,10 @@ public class WarfareFireAndIcePlugin : BaseUnityPlugin
 
                 // Rocks not in the set keep the game's result, so they can still be fully mined.
                 if (!MineRocksWarfareRespawn.PREFABS.Contains(name)) return;
-                // A stored value of 0 means "not yet emptied". Stamping only while it is 0 keeps
-                // the first depletion time. Stamping on every call would restart the 36-hour wait.
-                if (__instance.m_nview.m_zdo.GetInt("Tellarix_MR5_Reload", 0) == 0)
+                // A stored value of 0 means "not yet emptied". The time is stamped once every hit
+                // area is destroyed, and only while it is 0, which keeps the first depletion time.
+                // Stamping on every call would restart the 36-hour wait.
+                if (__result && __instance.m_nview.m_zdo.GetInt("Tellarix_MR5_Reload", 0) == 0)
                     __instance.m_nview.m_zdo.Set("Tellarix_MR5_Reload", (int)EnvMan.instance.m_totalSeconds);
                 // Forcing false means callers never see a listed rock as fully destroyed, so the
                 // object stays in the world and can refill.

@@ -58,7 +58,8 @@ public static class Adrenaline
 			m_tooltip = "Adrenaline";
 			m_name = "Adrenaline";
 			m_ttl = 6f;
-			
+			// Icon is read when the instance is created, so UseIcon must run before AddSE.
+			m_icon = Icon;
 		}
 
 		public override void SetLevel(int itemLevel, float skillLevel)

@@ -57,7 +57,8 @@ public static class AdrenalineLightning
 			m_tooltip = "AdrenalineLightning";
 			m_name = "AdrenalineLightning";
 			m_ttl = 6f;
-			
+			// Icon is read when the instance is created, so UseIcon must run before AddSE.
+			m_icon = Icon;
 		}
 
 		public override void SetLevel(int itemLevel, float skillLevel)

@@ -95,8 +95,10 @@ public static class Protector
     [HarmonyPatch(typeof(ItemDrop.ItemData), nameof(ItemDrop.ItemData.GetBlockPower), typeof(float))]
     private static class ItemDrop__Patch
     {
-        private static void Postfix(ItemDrop __instance, ref float __result)
+        private static void Postfix(ItemDrop.ItemData __instance, ref float __result)
         {
+            // A dedicated server, or the game before a player spawns, has no local player.
+            if (!Player.m_localPlayer) return;
             SE_WarfareFireAndIce_Protector_Stacking? SE = Player.m_localPlayer.GetSEMan().GetStatusEffect("WarfareFireAndIce_Protector_Stacking".GetStableHashCode()) as SE_WarfareFireAndIce_Protector_Stacking;
             if(SE == null) return;
             // The bonus covers a single block, because the effect is removed right after it
