@@ -53,14 +53,17 @@ public class GameSystemsTests(GameFixture game)
         return prefab;
     }
 
+    /// <summary>A pickaxe hit of 10 on one hit area.</summary>
+    private static void MineArea(MineRock rock, int area)
+    {
+        HitData hit = new();
+        hit.m_damage.m_pickaxe = 10f;
+        rock.m_nview.InvokeRPC("Hit", hit, area);
+    }
+
     private static void MineOut(MineRock rock)
     {
-        for (int area = 0; area < rock.m_hitAreas.Length; area++)
-        {
-            HitData hit = new();
-            hit.m_damage.m_pickaxe = 10f;
-            rock.m_nview.InvokeRPC("Hit", hit, area);
-        }
+        for (int area = 0; area < rock.m_hitAreas.Length; area++) MineArea(rock, area);
     }
 
     [Fact]
@@ -75,9 +78,7 @@ public class GameSystemsTests(GameFixture game)
             {
                 // One area mined out while others stand: the rock is not empty, so no time is kept.
                 EnvMan.instance.m_totalSeconds = 400000;
-                HitData first = new();
-                first.m_damage.m_pickaxe = 10f;
-                rock.m_nview.InvokeRPC("Hit", first, 0);
+                MineArea(rock, 0);
                 Assert.Equal(0, zdo.GetInt("Tellarix_MR5_Reload"));
                 EnvMan.instance.m_totalSeconds = 500000;
             }
