@@ -1570,7 +1570,7 @@ public class WarfareFireAndIcePlugin : BaseUnityPlugin
                 ZNetView? zNetView = __instance.GetComponent<ZNetView>();
                 // Skips objects without a networked view or without a ZDO, such as prefabs not yet
                 // spawned.
-                if (!(bool)(UnityEngine.Object)zNetView || !zNetView.IsValid()) return;
+                if (!zNetView || !zNetView.IsValid()) return;
                 int timer = zNetView.m_zdo.GetInt("Tellarix_MR5_Reload", 0);
                 // A timer of 0 means the rock was never emptied or has already refilled.
                 if (timer == 0) return;

@@ -36,7 +36,7 @@ namespace WarfareFireAndIce_StatusEffects.StatusEffects
             if (ObjectDB.instance.GetItemPrefab("Amber") == null)
                 return;
 
-            if (!(bool)odb.m_StatusEffects.Find(se => se.name == "WarfareFireAndIce_BurningSecondaryAttack"))
+            if (!odb.m_StatusEffects.Find(se => se.name == "WarfareFireAndIce_BurningSecondaryAttack"))
             {
                 SE_WarfareFireAndIce_BurningSecondaryAttack se = ScriptableObject.CreateInstance<SE_WarfareFireAndIce_BurningSecondaryAttack>();
                 odb.m_StatusEffects.Add(se);
@@ -62,7 +62,7 @@ namespace WarfareFireAndIce_StatusEffects.StatusEffects
                         // This check comes after the lookup, so a primary attack with a listed
                         // weapon adds nothing.
                         if (!Player.m_localPlayer.m_currentAttackIsSecondary) return;
-                        __instance.m_seman.AddStatusEffect(StringExtensionMethods.GetStableHashCode("WarfareFireAndIce_BurningSecondaryAttack"), true, statuseffect);
+                        __instance.m_seman.AddStatusEffect("WarfareFireAndIce_BurningSecondaryAttack".GetStableHashCode(), true, statuseffect);
                     }
                 }
             }

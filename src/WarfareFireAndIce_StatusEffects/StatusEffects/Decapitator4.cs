@@ -34,12 +34,12 @@ namespace WarfareFireAndIce_StatusEffects.StatusEffects
             if (ObjectDB.instance.GetItemPrefab("Amber") == null)
                 return;
 
-            if (!(bool)odb.m_StatusEffects.Find(se => se.name == "WarfareFireAndIce_Decapitator"))
+            if (!odb.m_StatusEffects.Find(se => se.name == "WarfareFireAndIce_Decapitator"))
             {
                 SE_WarfareFireAndIce_Decapitator se = ScriptableObject.CreateInstance<SE_WarfareFireAndIce_Decapitator>();
                 odb.m_StatusEffects.Add(se);
             }
-            if (!(bool)odb.m_StatusEffects.Find(se => se.name == "WarfareFireAndIce_Decapitator_ShreadResistance"))
+            if (!odb.m_StatusEffects.Find(se => se.name == "WarfareFireAndIce_Decapitator_ShreadResistance"))
             {
                 SE_WarfareFireAndIce_Decapitator_Stacking se = ScriptableObject.CreateInstance<SE_WarfareFireAndIce_Decapitator_Stacking>();
                 odb.m_StatusEffects.Add(se);
@@ -63,7 +63,7 @@ namespace WarfareFireAndIce_StatusEffects.StatusEffects
                     {
                         // With resetTime true, each repeated hit restarts the counter's 6 s
                         // lifetime and runs SetLevel again, which is what advances stack.
-                        __instance.m_seman.AddStatusEffect(StringExtensionMethods.GetStableHashCode("WarfareFireAndIce_Decapitator"), true, statuseffect);
+                        __instance.m_seman.AddStatusEffect("WarfareFireAndIce_Decapitator".GetStableHashCode(), true, statuseffect);
                     }
                 }
             }
@@ -86,7 +86,7 @@ namespace WarfareFireAndIce_StatusEffects.StatusEffects
                 // count. Hits 1 to 3 only count.
                 stack++;
                 if (stack < 4) return;
-                m_character.m_seman.AddStatusEffect(StringExtensionMethods.GetStableHashCode("WarfareFireAndIce_Decapitator_ShreadResistance"), true, itemLevel);
+                m_character.m_seman.AddStatusEffect("WarfareFireAndIce_Decapitator_ShreadResistance".GetStableHashCode(), true, itemLevel);
                 // Ending the counter right after the trigger means a later hit starts a new
                 // instance from zero.
                 m_ttl = 0.1f;

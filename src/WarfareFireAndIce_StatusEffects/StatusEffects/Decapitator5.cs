@@ -34,12 +34,12 @@ namespace WarfareFireAndIce_StatusEffects.StatusEffects
             if (ObjectDB.instance.GetItemPrefab("Amber") == null)
                 return;
 
-            if (!(bool)odb.m_StatusEffects.Find(se => se.name == "WarfareFireAndIce_Decapitator5"))
+            if (!odb.m_StatusEffects.Find(se => se.name == "WarfareFireAndIce_Decapitator5"))
             {
                 SE_WarfareFireAndIce_Decapitator se = ScriptableObject.CreateInstance<SE_WarfareFireAndIce_Decapitator>();
                 odb.m_StatusEffects.Add(se);
             }
-            if (!(bool)odb.m_StatusEffects.Find(se => se.name == "WarfareFireAndIce_Decapitator5_ShreadResistance"))
+            if (!odb.m_StatusEffects.Find(se => se.name == "WarfareFireAndIce_Decapitator5_ShreadResistance"))
             {
                 SE_WarfareFireAndIce_Decapitator_Stacking se = ScriptableObject.CreateInstance<SE_WarfareFireAndIce_Decapitator_Stacking>();
                 odb.m_StatusEffects.Add(se);
@@ -64,7 +64,7 @@ namespace WarfareFireAndIce_StatusEffects.StatusEffects
                         // With resetTime true, each repeated hit restarts the 6 s lifetime and
                         // calls SetLevel again, so up to 6 s may pass between hits without losing
                         // the count.
-                        __instance.m_seman.AddStatusEffect(StringExtensionMethods.GetStableHashCode("WarfareFireAndIce_Decapitator5"), true, statuseffect);
+                        __instance.m_seman.AddStatusEffect("WarfareFireAndIce_Decapitator5".GetStableHashCode(), true, statuseffect);
                     }
                 }
             }
@@ -87,7 +87,7 @@ namespace WarfareFireAndIce_StatusEffects.StatusEffects
                 // 4 only count.
                 stack++;
                 if (stack < 5) return;
-                m_character.m_seman.AddStatusEffect(StringExtensionMethods.GetStableHashCode("WarfareFireAndIce_Decapitator5_ShreadResistance"), true, itemLevel);
+                m_character.m_seman.AddStatusEffect("WarfareFireAndIce_Decapitator5_ShreadResistance".GetStableHashCode(), true, itemLevel);
                 // Expiring the counter shortly after the trigger lets the count begin again from
                 // zero.
                 m_ttl = 0.1f;

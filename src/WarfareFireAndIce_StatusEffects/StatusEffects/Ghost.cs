@@ -29,7 +29,7 @@ namespace WarfareFireAndIce_StatusEffects.StatusEffects
             if (ObjectDB.instance.GetItemPrefab("Amber") == null)
                 return;
 
-            if (!(bool)odb.m_StatusEffects.Find(se => se.name == "WarfareFireAndIce_Ghost"))
+            if (!odb.m_StatusEffects.Find(se => se.name == "WarfareFireAndIce_Ghost"))
             {
                 SE_WarfareFireAndIce_Ghost se = ScriptableObject.CreateInstance<SE_WarfareFireAndIce_Ghost>();
                 odb.m_StatusEffects.Add(se);
@@ -55,7 +55,7 @@ namespace WarfareFireAndIce_StatusEffects.StatusEffects
                     {
                         // With resetTime true, each hit restarts the 3 s lifetime and calls
                         // SetLevel again.
-                        Player.m_localPlayer.m_seman.AddStatusEffect(StringExtensionMethods.GetStableHashCode("WarfareFireAndIce_Ghost"), true, statuseffect);
+                        Player.m_localPlayer.m_seman.AddStatusEffect("WarfareFireAndIce_Ghost".GetStableHashCode(), true, statuseffect);
                     }
                 }
             }

@@ -36,12 +36,12 @@ namespace WarfareFireAndIce_StatusEffects.StatusEffects
             if (ObjectDB.instance.GetItemPrefab("Amber") == null)
                 return;
 
-            if (!(bool)odb.m_StatusEffects.Find(se => se.name == "WarfareFireAndIce_HacknSlash"))
+            if (!odb.m_StatusEffects.Find(se => se.name == "WarfareFireAndIce_HacknSlash"))
             {
                 SE_WarfareFireAndIce_HacknSlash se = ScriptableObject.CreateInstance<SE_WarfareFireAndIce_HacknSlash>();
                 odb.m_StatusEffects.Add(se);
             }
-            if (!(bool)odb.m_StatusEffects.Find(se => se.name == "WarfareFireAndIce_HacknSlash_ShreadResistance"))
+            if (!odb.m_StatusEffects.Find(se => se.name == "WarfareFireAndIce_HacknSlash_ShreadResistance"))
             {
                 SE_WarfareFireAndIce_HacknSlash_Stacking se = ScriptableObject.CreateInstance<SE_WarfareFireAndIce_HacknSlash_Stacking>();
                 odb.m_StatusEffects.Add(se);
@@ -65,7 +65,7 @@ namespace WarfareFireAndIce_StatusEffects.StatusEffects
                     {
                         // Each repeated hit restarts the counter's 2.5 s lifetime, so up to 2.5 s
                         // may pass between hits without losing the count.
-                        __instance.m_seman.AddStatusEffect(StringExtensionMethods.GetStableHashCode("WarfareFireAndIce_HacknSlash"), true, statuseffect);
+                        __instance.m_seman.AddStatusEffect("WarfareFireAndIce_HacknSlash".GetStableHashCode(), true, statuseffect);
                     }
                 }
             }
@@ -90,7 +90,7 @@ namespace WarfareFireAndIce_StatusEffects.StatusEffects
                 // stack is per target, since the counter sits on the hit character. Hits 1 to 5
                 // only count.
                 if (stack < 6) return;
-                m_character.m_seman.AddStatusEffect(StringExtensionMethods.GetStableHashCode("WarfareFireAndIce_HacknSlash_ShreadResistance"), true, itemLevel);
+                m_character.m_seman.AddStatusEffect("WarfareFireAndIce_HacknSlash_ShreadResistance".GetStableHashCode(), true, itemLevel);
                 // Removing the counter right away makes the next hit start a fresh count at zero.
                 m_character.m_seman.RemoveStatusEffect(this, true);
 

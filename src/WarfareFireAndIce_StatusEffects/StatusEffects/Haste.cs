@@ -35,12 +35,12 @@ namespace WarfareFireAndIce_StatusEffects.StatusEffects
             if (ObjectDB.instance.GetItemPrefab("Amber") == null)
                 return;
 
-            if (!(bool)odb.m_StatusEffects.Find(se => se.name == "WarfareFireAndIce_Haste"))
+            if (!odb.m_StatusEffects.Find(se => se.name == "WarfareFireAndIce_Haste"))
             {
                 SE_WarfareFireAndIce_Haste se = ScriptableObject.CreateInstance<SE_WarfareFireAndIce_Haste>();
                 odb.m_StatusEffects.Add(se);
             }
-            if (!(bool)odb.m_StatusEffects.Find(se => se.name == "WarfareFireAndIce_Haste_Stacking"))
+            if (!odb.m_StatusEffects.Find(se => se.name == "WarfareFireAndIce_Haste_Stacking"))
             {
                 SE_WarfareFireAndIce_Haste_Stacking se = ScriptableObject.CreateInstance<SE_WarfareFireAndIce_Haste_Stacking>();
                 odb.m_StatusEffects.Add(se);
@@ -66,7 +66,7 @@ namespace WarfareFireAndIce_StatusEffects.StatusEffects
                         // No item level is passed, so the boost is the same for every weapon. The
                         // counter sits on the player, so hits on different targets add to one
                         // count, and each hit restarts its 6 s lifetime.
-                        Player.m_localPlayer.m_seman.AddStatusEffect(StringExtensionMethods.GetStableHashCode("WarfareFireAndIce_Haste"), true);
+                        Player.m_localPlayer.m_seman.AddStatusEffect("WarfareFireAndIce_Haste".GetStableHashCode(), true);
                     }
                 }
             }
@@ -91,7 +91,7 @@ namespace WarfareFireAndIce_StatusEffects.StatusEffects
                 stack++;
                 // Hits 1 to 5 only count.
                 if (stack < 6) return;
-                m_character.m_seman.AddStatusEffect(StringExtensionMethods.GetStableHashCode("WarfareFireAndIce_Haste_Stacking"), true, itemLevel);
+                m_character.m_seman.AddStatusEffect("WarfareFireAndIce_Haste_Stacking".GetStableHashCode(), true, itemLevel);
                 // The counter is removed rather than reset, so the next hit creates a new counter
                 // at zero. Further hits do not refresh an active boost until another six land.
                 m_character.m_seman.RemoveStatusEffect(this, true);

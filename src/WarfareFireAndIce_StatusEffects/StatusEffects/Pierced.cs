@@ -51,7 +51,7 @@ public static class Pierced
             // so another hit within that span re-adds the weakness at once.
             if(stack < 5) return;
 
-            m_character.m_seman.AddStatusEffect(@"WarfareFireAndIce_Pierced_ShreadResistance".GetStableHashCode(), true, itemLevel);
+            m_character.m_seman.AddStatusEffect("WarfareFireAndIce_Pierced_ShreadResistance".GetStableHashCode(), true, itemLevel);
             m_ttl = 0.1f;
         }
     }

@@ -57,7 +57,7 @@ public static class Protector
         {
             stack++;
             if(stack < 4) return;
-            m_character.m_seman.AddStatusEffect(@"WarfareFireAndIce_Protector_Stacking".GetStableHashCode(), true, itemLevel);
+            m_character.m_seman.AddStatusEffect("WarfareFireAndIce_Protector_Stacking".GetStableHashCode(), true, itemLevel);
             m_character.m_seman.RemoveStatusEffect(this, true);
         }
     }

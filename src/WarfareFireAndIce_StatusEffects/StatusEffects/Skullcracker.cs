@@ -57,7 +57,7 @@ public static class Skullcracker
             // On the fifth call the counter swaps itself for the weakness effect and is removed,
             // so the next hit starts a new count.
             if(stack < 5) return;
-            m_character.m_seman.AddStatusEffect(@"WarfareFireAndIce_Skullcracker_ShreadResistance".GetStableHashCode(), true, itemLevel);
+            m_character.m_seman.AddStatusEffect("WarfareFireAndIce_Skullcracker_ShreadResistance".GetStableHashCode(), true, itemLevel);
             m_character.m_seman.RemoveStatusEffect(this, true);
         }
     }

@@ -55,7 +55,7 @@ public static class SmashnBash
             // so the next hit starts again from zero.
             if(stack < 6) return;
 
-            m_character.m_seman.AddStatusEffect(@"WarfareFireAndIce_SmashnBash_ShreadResistance".GetStableHashCode(), true, itemLevel);
+            m_character.m_seman.AddStatusEffect("WarfareFireAndIce_SmashnBash_ShreadResistance".GetStableHashCode(), true, itemLevel);
             m_character.m_seman.RemoveStatusEffect(this,true);
         }
     }

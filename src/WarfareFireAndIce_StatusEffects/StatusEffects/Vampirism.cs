@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using HarmonyLib;
 using UnityEngine;
-using WarfareFireAndIce_StatusEffects.StatusEffects;
 
 
 namespace WarfareFireAndIce_StatusEffects.StatusEffects
@@ -27,7 +26,7 @@ namespace WarfareFireAndIce_StatusEffects.StatusEffects
                 return;
             
             // Both Awake and CopyOtherDB land here; the name check keeps a single copy.
-            if (!odb.m_StatusEffects.Find((se => se.name == "WarfareFireAndIce_Vampirism")))
+            if (!odb.m_StatusEffects.Find(se => se.name == "WarfareFireAndIce_Vampirism"))
             {
                 SE_WarfareFireAndIce_Vampirism see = ScriptableObject.CreateInstance<SE_WarfareFireAndIce_Vampirism>();
                         
