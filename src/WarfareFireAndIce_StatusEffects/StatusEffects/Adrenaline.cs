@@ -39,7 +39,7 @@ public static class Adrenaline
 			if (!__instance.m_nview.IsValid()) return;
 			// Only the local player's hits count, and the stamina goes to the local player.
 			if (hit.GetAttacker() != Player.m_localPlayer)  return;
-			if (WarfareFireAndIceUtils.TryGetAttackWeapon(out string ammo) && Targets.TryGetValue(ammo, out int value))
+			if (WarfareFireAndIceUtils.TryGetAttackWeapon(out string itemName) && Targets.TryGetValue(itemName, out int value))
 			{
 				// Passing true resets the 6 second timer on each hit. The table value arrives as
 				// itemLevel in SetLevel.

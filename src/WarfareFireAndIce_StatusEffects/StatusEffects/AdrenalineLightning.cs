@@ -38,7 +38,7 @@ public static class AdrenalineLightning
 		{
 			if (!__instance.m_nview.IsValid()) return;
 			if (hit.GetAttacker() != Player.m_localPlayer)  return;
-			if (WarfareFireAndIceUtils.TryGetAttackWeapon(out string ammo) && Targets.TryGetValue(ammo, out int value))
+			if (WarfareFireAndIceUtils.TryGetAttackWeapon(out string itemName) && Targets.TryGetValue(itemName, out int value))
 			{
 				// Passing true restarts the 6 second timer on each hit. The table value becomes
 				// itemLevel in SetLevel.

@@ -19,7 +19,7 @@ public static class Bash
 			if (!__instance.m_nview.IsValid()) return;
 			if (hit.GetAttacker() != Player.m_localPlayer)  return;
 			// Primary attacks only. Secondary attacks never stagger.
-			if (WarfareFireAndIceUtils.TryGetAttackWeapon(out string ammo) && Targets.TryGetValue(ammo, out int value) && !Player.m_localPlayer.m_currentAttackIsSecondary)
+			if (WarfareFireAndIceUtils.TryGetAttackWeapon(out string itemName) && Targets.TryGetValue(itemName, out int value) && !Player.m_localPlayer.m_currentAttackIsSecondary)
 			{
 				// Random.Range with ints excludes 100, so rolls are 0 to 99. The value is the chance
 				// in percent: 25 gives 25%, 0 never staggers, and 100 or more always does.

@@ -33,7 +33,7 @@ public static class BleedingSecondaryAttack
 			if (!__instance.m_nview.IsValid()) return;
 			if (hit.GetAttacker() != Player.m_localPlayer)  return;
 			// Secondary attacks only. The effect applies on the first hit, without a hit count.
-			if (WarfareFireAndIceUtils.TryGetAttackWeapon(out string ammo) && Targets.TryGetValue(ammo, out int value) && Player.m_localPlayer.m_currentAttackIsSecondary)
+			if (WarfareFireAndIceUtils.TryGetAttackWeapon(out string itemName) && Targets.TryGetValue(itemName, out int value) && Player.m_localPlayer.m_currentAttackIsSecondary)
 			{
 				// Passing true restarts the 6 second timer on each secondary hit.
 				__instance.m_seman.AddStatusEffect("WarfareFireAndIce_BleedingSecondaryAttack".GetStableHashCode(), true, value);

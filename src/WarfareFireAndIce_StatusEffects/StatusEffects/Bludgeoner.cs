@@ -43,7 +43,7 @@ public static class Bludgeoner
 		{
 			if (!__instance.m_nview.IsValid()) return;
 			if (hit.GetAttacker() != Player.m_localPlayer)  return;
-			if (WarfareFireAndIceUtils.TryGetAttackWeapon(out string ammo) && Targets.TryGetValue(ammo, out int value))
+			if (WarfareFireAndIceUtils.TryGetAttackWeapon(out string itemName) && Targets.TryGetValue(itemName, out int value))
 			{
 				// The counter effect goes on the character that was hit, and passing true restarts
 				// its 3 second timer.

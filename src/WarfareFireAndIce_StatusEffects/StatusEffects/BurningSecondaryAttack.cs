@@ -57,12 +57,12 @@ namespace WarfareFireAndIce_StatusEffects.StatusEffects
 
                 if (WarfareFireAndIceUtils.TryGetAttackWeapon(out string itemName))
                 {
-                    if (Targets.TryGetValue(itemName, out int statuseffect))
+                    if (Targets.TryGetValue(itemName, out int value))
                     {
                         // This check comes after the lookup, so a primary attack with a listed
                         // weapon adds nothing.
                         if (!Player.m_localPlayer.m_currentAttackIsSecondary) return;
-                        __instance.m_seman.AddStatusEffect("WarfareFireAndIce_BurningSecondaryAttack".GetStableHashCode(), true, statuseffect);
+                        __instance.m_seman.AddStatusEffect("WarfareFireAndIce_BurningSecondaryAttack".GetStableHashCode(), true, value);
                     }
                 }
             }

@@ -59,11 +59,11 @@ namespace WarfareFireAndIce_StatusEffects.StatusEffects
 
                 if (WarfareFireAndIceUtils.TryGetAttackWeapon(out string itemName))
                 {
-                    if (Targets.TryGetValue(itemName, out int statuseffect))
+                    if (Targets.TryGetValue(itemName, out int value))
                     {
                         // With resetTime true, each repeated hit restarts the counter's 6 s
                         // lifetime and runs SetLevel again, which is what advances stack.
-                        __instance.m_seman.AddStatusEffect("WarfareFireAndIce_Decapitator".GetStableHashCode(), true, statuseffect);
+                        __instance.m_seman.AddStatusEffect("WarfareFireAndIce_Decapitator".GetStableHashCode(), true, value);
                     }
                 }
             }

@@ -59,12 +59,12 @@ namespace WarfareFireAndIce_StatusEffects.StatusEffects
 
                 if (WarfareFireAndIceUtils.TryGetAttackWeapon(out string itemName))
                 {
-                    if (Targets.TryGetValue(itemName, out int statuseffect))
+                    if (Targets.TryGetValue(itemName, out int value))
                     {
                         // With resetTime true, each repeated hit restarts the 6 s lifetime and
                         // calls SetLevel again, so up to 6 s may pass between hits without losing
                         // the count.
-                        __instance.m_seman.AddStatusEffect("WarfareFireAndIce_Decapitator5".GetStableHashCode(), true, statuseffect);
+                        __instance.m_seman.AddStatusEffect("WarfareFireAndIce_Decapitator5".GetStableHashCode(), true, value);
                     }
                 }
             }

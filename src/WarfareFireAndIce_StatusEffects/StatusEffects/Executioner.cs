@@ -31,13 +31,13 @@ namespace WarfareFireAndIce_StatusEffects.StatusEffects
 
                 if (WarfareFireAndIceUtils.TryGetAttackWeapon(out string itemName))
                 {
-                    if (Targets.TryGetValue(itemName, out int statuseffect))
+                    if (Targets.TryGetValue(itemName, out int value))
                     {
                         float maxHealth = __instance.GetMaxHealth();
                         float health = __instance.GetHealth();
                         // Uses health before this hit lands. A value of 50 gives a factor of 1 +
                         // 50/100 = 1.5, and 0 leaves damage unchanged.
-                        if (health / maxHealth <= 0.25f) hit.ApplyModifier(1f + statuseffect / 100f);
+                        if (health / maxHealth <= 0.25f) hit.ApplyModifier(1f + value / 100f);
                     }
                 }
             }

@@ -51,11 +51,11 @@ namespace WarfareFireAndIce_StatusEffects.StatusEffects
 
                 if (WarfareFireAndIceUtils.TryGetAttackWeapon(out string itemName))
                 {
-                    if (Targets.TryGetValue(itemName, out int statuseffect))
+                    if (Targets.TryGetValue(itemName, out int value))
                     {
                         // With resetTime true, each hit restarts the 3 s lifetime and calls
                         // SetLevel again.
-                        Player.m_localPlayer.m_seman.AddStatusEffect("WarfareFireAndIce_Ghost".GetStableHashCode(), true, statuseffect);
+                        Player.m_localPlayer.m_seman.AddStatusEffect("WarfareFireAndIce_Ghost".GetStableHashCode(), true, value);
                     }
                 }
             }

@@ -61,11 +61,11 @@ namespace WarfareFireAndIce_StatusEffects.StatusEffects
 
                 if (WarfareFireAndIceUtils.TryGetAttackWeapon(out string itemName))
                 {
-                    if (Targets.TryGetValue(itemName, out int statuseffect))
+                    if (Targets.TryGetValue(itemName, out int value))
                     {
                         // Each repeated hit restarts the counter's 2.5 s lifetime, so up to 2.5 s
                         // may pass between hits without losing the count.
-                        __instance.m_seman.AddStatusEffect("WarfareFireAndIce_HacknSlash".GetStableHashCode(), true, statuseffect);
+                        __instance.m_seman.AddStatusEffect("WarfareFireAndIce_HacknSlash".GetStableHashCode(), true, value);
                     }
                 }
             }

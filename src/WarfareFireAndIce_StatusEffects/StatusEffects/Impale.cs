@@ -40,7 +40,7 @@ public static class Impale
 		{
 			if (!__instance.m_nview.IsValid()) return;
 			if (hit.GetAttacker() != Player.m_localPlayer)  return;
-			if (WarfareFireAndIceUtils.TryGetAttackWeapon(out string ammo) && Targets.TryGetValue(ammo, out int value))
+			if (WarfareFireAndIceUtils.TryGetAttackWeapon(out string itemName) && Targets.TryGetValue(itemName, out int value))
 			{
 				// Unlike Adrenaline, this effect goes on the character that was hit.
 				__instance.m_seman.AddStatusEffect("WarfareFireAndIce_Impale".GetStableHashCode(), true, value);

@@ -93,7 +93,7 @@ public static class Protector
     }
 
     [HarmonyPatch(typeof(ItemDrop.ItemData), nameof(ItemDrop.ItemData.GetBlockPower), typeof(float))]
-    private static class ItemDrop__Patch
+    private static class ItemData_GetBlockPower_Patch
     {
         private static void Postfix(ItemDrop.ItemData __instance, ref float __result)
         {

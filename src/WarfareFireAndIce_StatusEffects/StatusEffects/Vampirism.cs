@@ -28,9 +28,9 @@ namespace WarfareFireAndIce_StatusEffects.StatusEffects
             // Both Awake and CopyOtherDB land here; the name check keeps a single copy.
             if (!odb.m_StatusEffects.Find(se => se.name == "WarfareFireAndIce_Vampirism"))
             {
-                SE_WarfareFireAndIce_Vampirism see = ScriptableObject.CreateInstance<SE_WarfareFireAndIce_Vampirism>();
+                SE_WarfareFireAndIce_Vampirism se = ScriptableObject.CreateInstance<SE_WarfareFireAndIce_Vampirism>();
                         
-                odb.m_StatusEffects.Add(see);
+                odb.m_StatusEffects.Add(se);
             }
         }
         [HarmonyPatch(typeof(Character), nameof(Character.Damage))]
