@@ -11,7 +11,7 @@ namespace WarfareFireAndIce
     {
         [HarmonyPatch(typeof(Player), nameof(Player.OnSpawned))]
         [HarmonyPriority(Priority.Last)]
-        private static class ZNetScene_Awake_Patch_Monsters
+        private static class Player_OnSpawned_Patch
         {
             /// <summary>
             /// Keeps the swaps to once per session; cleared in FejdStartup.Awake so the next spawn
@@ -31,12 +31,12 @@ namespace WarfareFireAndIce
                 
                 // Unknown item names return quietly, so entries for weapons that are not loaded
                 // are harmless.
-                GameObject WarfareSword = ObjectDB.instance.GetItemPrefab(itemName);
-                if (!WarfareSword) return;
+                GameObject item = ObjectDB.instance.GetItemPrefab(itemName);
+                if (!item) return;
                 
                 // Edits the recipe object held by ObjectDB in place, so later lookups see the new
                 // requirement.
-                Recipe recipe = ObjectDB.instance.GetRecipe(WarfareSword.GetComponent<ItemDrop>().m_itemData);
+                Recipe recipe = ObjectDB.instance.GetRecipe(item.GetComponent<ItemDrop>().m_itemData);
                 if (!recipe) return;
                 // A trophy that no loaded plugin holds leaves the recipe untouched as well.
                 GameObject trophy = ObjectDB.instance.GetItemPrefab(itemIWillReplaceTo);
@@ -61,7 +61,7 @@ namespace WarfareFireAndIce
             /// Last priority lets other postfixes on the same method run first.
             /// </summary>
             [HarmonyPriority(Priority.Last)]
-            private static void Postfix(ZNetScene __instance)
+            private static void Postfix(Player __instance)
             {
                 if (FirstInit) 
                     return;

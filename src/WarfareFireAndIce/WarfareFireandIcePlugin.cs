@@ -40,11 +40,12 @@ public class WarfareFireAndIcePlugin : BaseUnityPlugin
     internal static string ConnectionError = "";
     
     /// <summary>
-    /// Awake adds the Surtr throwing-axe projectile to X and the Njord one to Z.
+    /// Awake adds the Surtr throwing-axe projectile to projectilePrefabsSurtr and the Njord one to
+    /// projectilePrefabsNjord.
     /// </summary>
-    internal static List<GameObject> projectilePrefabsX = new List<GameObject>();
+    internal static List<GameObject> projectilePrefabsSurtr = new List<GameObject>();
     internal static List<GameObject> projectilePrefabsY = new List<GameObject>();
-    internal static List<GameObject> projectilePrefabsZ = new List<GameObject>();
+    internal static List<GameObject> projectilePrefabsNjord = new List<GameObject>();
 
     public static CraftingStation FletcherStation;
     public Texture2D tex;
@@ -92,8 +93,8 @@ public class WarfareFireAndIcePlugin : BaseUnityPlugin
         var assetBundle = ItemManager.PrefabManager.RegisterAssetBundle("warfarefireandice");
         // Most of these variables are never read again. Registering is what adds each prefab to
         // the game so it can be spawned by name.
-        var RockSpawn_DeepNorth_fractured1 = PrefabManager.RegisterPrefab(assetBundle, "MineRock_VolcanicFragment_TW");
-        var RockSpawn_Ashlands_fractured1 = PrefabManager.RegisterPrefab(assetBundle, "MineRock_GlacierFragment_TW");
+        var RockSpawn_Ashlands_fractured1 = PrefabManager.RegisterPrefab(assetBundle, "MineRock_VolcanicFragment_TW");
+        var RockSpawn_DeepNorth_fractured1 = PrefabManager.RegisterPrefab(assetBundle, "MineRock_GlacierFragment_TW");
         var TyraniaOre = PrefabManager.RegisterPrefab(assetBundle, "MineRock_Tyranium_TW");
         var DragonTothCrystal = PrefabManager.RegisterPrefab(assetBundle, "Stalag_DeepNorth_TW");
         var MeteoriteIce = PrefabManager.RegisterPrefab(assetBundle, "BlackIce_DeepNorth_TW");
@@ -409,7 +410,7 @@ public class WarfareFireAndIcePlugin : BaseUnityPlugin
         ThrowingAxeNjord.RequiredItems.Add("TyraniumBar_TW", 10);
         ThrowingAxeNjord.CraftAmount = 10;
         var ThrowingAxeNjordProjectile = PrefabManager.RegisterPrefab("warfarefireandice", "ThrowAxeNjord_projectile_TW");
-        projectilePrefabsZ.Add(ThrowingAxeNjordProjectile);
+        projectilePrefabsNjord.Add(ThrowingAxeNjordProjectile);
         
         var ThrowingAxeSurtr = AddThrowingAxe("warfarefireandice", "ThrowAxeSurtr_TW");
         ThrowingAxeSurtr.Configurable = Configurability.Recipe;
@@ -419,7 +420,7 @@ public class WarfareFireAndIcePlugin : BaseUnityPlugin
         ThrowingAxeSurtr.RequiredItems.Add("Flametal", 10);
         ThrowingAxeSurtr.CraftAmount = 10;
         var ThrowingAxeSurtrProjectile = PrefabManager.RegisterPrefab("warfarefireandice", "ThrowAxeSurtr_projectile_TW");
-        projectilePrefabsX.Add(ThrowingAxeSurtrProjectile);
+        projectilePrefabsSurtr.Add(ThrowingAxeSurtrProjectile);
         
         var BattleaxeCrystalSapphire = new Item(assetBundle, "BattleaxeCrystalSapphire_TW");
         BattleaxeCrystalSapphire.Configurable = Configurability.Recipe;
@@ -757,18 +758,18 @@ public class WarfareFireAndIcePlugin : BaseUnityPlugin
         BowUllr.RequiredUpgradeItems.Add("ReginEssence_TW", 5);
         BowUllr.CraftAmount = 1;
         
-        var BowNorth = new Item(assetBundle, "BowNjord_TW");
-        BowNorth.Configurable = Configurability.Recipe;
-        BowNorth.Crafting.Add("YmirForge_TW", 1);
-        BowNorth.RequiredItems.Add("FrozenOrb_TW", 10);
-        BowNorth.RequiredItems.Add("BorealWood_TW", 30);
-        BowNorth.RequiredItems.Add("GlacierGland_TW", 12);
-        BowNorth.RequiredItems.Add("FrozenFang_TW", 15);
-        BowNorth.RequiredUpgradeItems.Add("FrozenOrb_TW", 5);
-        BowNorth.RequiredUpgradeItems.Add("BorealWood_TW", 15);
-        BowNorth.RequiredUpgradeItems.Add("GlacierGland_TW", 6);
-        BowNorth.RequiredUpgradeItems.Add("FrozenFang_TW", 8);
-        BowNorth.CraftAmount = 1;
+        var BowNjord = new Item(assetBundle, "BowNjord_TW");
+        BowNjord.Configurable = Configurability.Recipe;
+        BowNjord.Crafting.Add("YmirForge_TW", 1);
+        BowNjord.RequiredItems.Add("FrozenOrb_TW", 10);
+        BowNjord.RequiredItems.Add("BorealWood_TW", 30);
+        BowNjord.RequiredItems.Add("GlacierGland_TW", 12);
+        BowNjord.RequiredItems.Add("FrozenFang_TW", 15);
+        BowNjord.RequiredUpgradeItems.Add("FrozenOrb_TW", 5);
+        BowNjord.RequiredUpgradeItems.Add("BorealWood_TW", 15);
+        BowNjord.RequiredUpgradeItems.Add("GlacierGland_TW", 6);
+        BowNjord.RequiredUpgradeItems.Add("FrozenFang_TW", 8);
+        BowNjord.CraftAmount = 1;
         
         var BowSurtr = new Item(assetBundle, "BowSurtr_TW");
         BowSurtr.Configurable = Configurability.Recipe;
@@ -1230,18 +1231,18 @@ public class WarfareFireAndIcePlugin : BaseUnityPlugin
         summer_surtrshield.RequiredUpgradeItems.Add("DemonicEssence_TW", 6);
         summer_surtrshield.CraftAmount = 1;
 
-        var DependendsShield = new Item(assetBundle, "ShieldTyraniumBuckler_TW");
-        DependendsShield.Configurable = Configurability.Recipe;
-        DependendsShield.Crafting.Add("YmirForge_TW", 2);
-        DependendsShield.RequiredItems.Add("FrozenOrb_TW", 8);
-        DependendsShield.RequiredItems.Add("BorealWood_TW", 25);
-        DependendsShield.RequiredItems.Add("JotunnTooth_TW", 15);
-        DependendsShield.RequiredItems.Add("GlacierGland_TW", 15);
-        DependendsShield.RequiredUpgradeItems.Add("FrozenOrb_TW", 4);
-        DependendsShield.RequiredUpgradeItems.Add("BorealWood_TW", 12);
-        DependendsShield.RequiredUpgradeItems.Add("JotunnTooth_TW", 8);
-        DependendsShield.RequiredUpgradeItems.Add("GlacierGland_TW", 8);
-        DependendsShield.CraftAmount = 1;
+        var TyraniumShield = new Item(assetBundle, "ShieldTyraniumBuckler_TW");
+        TyraniumShield.Configurable = Configurability.Recipe;
+        TyraniumShield.Crafting.Add("YmirForge_TW", 2);
+        TyraniumShield.RequiredItems.Add("FrozenOrb_TW", 8);
+        TyraniumShield.RequiredItems.Add("BorealWood_TW", 25);
+        TyraniumShield.RequiredItems.Add("JotunnTooth_TW", 15);
+        TyraniumShield.RequiredItems.Add("GlacierGland_TW", 15);
+        TyraniumShield.RequiredUpgradeItems.Add("FrozenOrb_TW", 4);
+        TyraniumShield.RequiredUpgradeItems.Add("BorealWood_TW", 12);
+        TyraniumShield.RequiredUpgradeItems.Add("JotunnTooth_TW", 8);
+        TyraniumShield.RequiredUpgradeItems.Add("GlacierGland_TW", 8);
+        TyraniumShield.CraftAmount = 1;
         
         var FlametalShield = new Item(assetBundle, "ShieldFlametalBuckler_TW");
         FlametalShield.Configurable = Configurability.Recipe;
@@ -1337,9 +1338,9 @@ public class WarfareFireAndIcePlugin : BaseUnityPlugin
         var Staffimpdemon_spawnready = PrefabManager.RegisterPrefab(assetBundle, "staff_demon_spawn_TW");
         // The true flag also adds these to ObjectDB, unlike the other prefabs registered here, so
         // they can be looked up as items.
-        var impemonvfx = PrefabManager.RegisterPrefab(assetBundle, "TWMonsterItemSummonedImp_Bite_TW", true);
-        var impemonvfx2 = PrefabManager.RegisterPrefab(assetBundle, "TWMonsterItemSummonedImp_Fireball_TW", true);
-        var impemonvfx3 = PrefabManager.RegisterPrefab(assetBundle, "TWMonsterItemSummonedImp_Taunt_TW", true);
+        var impemonBite = PrefabManager.RegisterPrefab(assetBundle, "TWMonsterItemSummonedImp_Bite_TW", true);
+        var impemonFireball = PrefabManager.RegisterPrefab(assetBundle, "TWMonsterItemSummonedImp_Fireball_TW", true);
+        var impemonTaunt = PrefabManager.RegisterPrefab(assetBundle, "TWMonsterItemSummonedImp_Taunt_TW", true);
         var impemonvfx4 = PrefabManager.RegisterPrefab(assetBundle, "vfx_FireballPurpleHit_TW");
         var impValheimvfx = PrefabManager.RegisterPrefab(assetBundle, "fx_imp_pet_TW");
         var impemonvfx_summon = PrefabManager.RegisterPrefab(assetBundle, "fx_StaffSummonImp_prespawn_TW");
@@ -1537,7 +1538,7 @@ public class WarfareFireAndIcePlugin : BaseUnityPlugin
         /// Runs after the game's own AllDestroyed. For listed prefabs it overrides the result.
         /// </summary>
         [HarmonyPatch(typeof(MineRock), "AllDestroyed")]
-        private static class MineRock5_AllDestroyed_Patch
+        private static class MineRock_AllDestroyed_Patch
         {
             [UsedImplicitly]
             static void Postfix(MineRock __instance, ref bool __result)
@@ -1562,7 +1563,7 @@ public class WarfareFireAndIcePlugin : BaseUnityPlugin
         /// writes the refill into the shared ZDO.
         /// </summary>
         [HarmonyPatch(typeof(MineRock), "Start")]
-        private static class MineRock5_Start_Patch
+        private static class MineRock_Start_Patch
         {
             [UsedImplicitly]
             static void Postfix(MineRock __instance)
@@ -1671,7 +1672,7 @@ public class WarfareFireAndIcePlugin : BaseUnityPlugin
     /// </summary>
     [UsedImplicitly]
     [HarmonyPatch(typeof(MineRock5), "DamageArea")]
-    private static class MineRock5_RPC_Hit_Patch
+    private static class MineRock5_DamageArea_Patch
     {
         [UsedImplicitly]
         private static IEnumerable<CodeInstruction> Transpiler(IEnumerable<CodeInstruction> code)
@@ -1728,13 +1729,13 @@ public class WarfareFireAndIcePlugin : BaseUnityPlugin
             if (!player.InAttack()) return;
             // The equipped weapon's drop prefab name must equal the name registered in Awake for
             // the lookup to hit.
-            GameObject? shield = player.GetCurrentWeapon()?.m_dropPrefab;
+            GameObject? weapon = player.GetCurrentWeapon()?.m_dropPrefab;
             // Primary and secondary speeds are checked separately. A weapon registered only for
             // secondary attacks keeps its primary speed, and the reverse also holds.
-            if (shield && _data_Main.TryGetValue(shield.name, out float speed) &&
+            if (weapon && _data_Main.TryGetValue(weapon.name, out float speed) &&
                 !player.m_currentAttackIsSecondary)
                 __instance.m_animator.speed = speed;
-            else if (shield && _data_Secondary.TryGetValue(shield.name, out speed) &&
+            else if (weapon && _data_Secondary.TryGetValue(weapon.name, out speed) &&
                      player.m_currentAttackIsSecondary)
                 __instance.m_animator.speed = speed;
         }
