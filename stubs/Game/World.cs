@@ -1,5 +1,5 @@
 // Stand-in for the game's item database, prefab scene, network objects, crafting, mine rocks,
-// console and localization: as plain as lets the plugin's jobs run and be seen. No network: an
+// console and localization: as plain as lets the plugin run and its effects be seen. No network: an
 // RPC reaches the handler registered on the same ZNetView.
 using System;
 using System.Collections.Generic;
