@@ -76,7 +76,6 @@ namespace UnityEngine
 
         public Transform transform { get; private set; }
         public GameObject gameObject => this;
-        public bool activeSelf => active;
 
         /// <summary>Adds a component; on an active object its Awake, then its Start run at once.</summary>
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
